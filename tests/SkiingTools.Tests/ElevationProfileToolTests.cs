@@ -52,8 +52,7 @@ namespace SkiingTools.Tests
         [Fact]
         public void ToolboxRunWritesProfile()
         {
-            string fileName = Path.GetTempFileName();
-            File.Delete(fileName);
+            string fileName = Path.GetRandomFileName();
 
             Assert.True(MakeTool(MakeRaster(), fileName).Execute(null));
 
@@ -62,13 +61,13 @@ namespace SkiingTools.Tests
             Assert.Equal(101, lines.Length);
             Assert.Equal("distance,elevation", lines[0]);
             Assert.Equal("0,0", lines[1]);
+            Assert.Equal("99,99", lines[100]);
         }
 
         [Fact]
         public void EmptyRasterParameterFailsAndWritesNothing()
         {
-            string fileName = Path.GetTempFileName();
-            File.Delete(fileName);
+            string fileName = Path.GetRandomFileName();
 
             Assert.False(MakeTool(null, fileName).Execute(null));
             Assert.False(File.Exists(fileName));
@@ -82,6 +81,10 @@ namespace SkiingTools.Tests
 
             Assert.Equal(100, oneSegment.Rows.Count);
             Assert.Equal(199, twoSegments.Rows.Count);
+            Assert.Equal(100, Convert.ToDouble(twoSegments.Rows[99][0]), 6);
+            Assert.Equal(100, Convert.ToDouble(twoSegments.Rows[99][1]));
+            Assert.Equal(200, Convert.ToDouble(twoSegments.Rows[198][0]), 6);
+            Assert.Equal(100100, Convert.ToDouble(twoSegments.Rows[198][1]));
         }
 
         [Fact]
@@ -91,7 +94,7 @@ namespace SkiingTools.Tests
             table.Columns.Add("name");
             table.Columns.Add("height");
             table.Rows.Add("Top", "2100");
-            string fileName = Path.GetTempFileName();
+            string fileName = Path.GetRandomFileName();
 
             ElevationProfileTool.DataTable2CSV(table, fileName, ";");
 

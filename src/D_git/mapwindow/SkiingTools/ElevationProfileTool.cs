@@ -82,8 +82,8 @@ namespace SkiingTools
             int sampleCount = 100;
             double[] X = new double[sampleCount];
             double[] Y = new double[sampleCount];
-            double dX = (endX - startX) / (double)sampleCount;
-            double dY = (endY - startY) / (double)sampleCount;
+            double dX = (endX - startX) / (double)(sampleCount - 1);
+            double dY = (endY - startY) / (double)(sampleCount - 1);
             double dDistance = Math.Sqrt(dX * dX + dY * dY);
             for (int i = 0; i < sampleCount; i++)
             {
