@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using MapWindow.Data;
 using MapWindow.Geometries;
@@ -53,15 +54,28 @@ namespace SkiingTools.Tests
         public void ToolboxRunWritesProfile()
         {
             string fileName = Path.GetRandomFileName();
+            ElevationProfileTool tool = MakeTool(MakeRaster(), fileName);
 
-            Assert.True(MakeTool(MakeRaster(), fileName).Execute(null));
+            Assert.True(tool.Execute(null));
 
             string[] lines = File.ReadAllLines(fileName);
-            File.Delete(fileName);
             Assert.Equal(101, lines.Length);
             Assert.Equal("distance,elevation", lines[0]);
             Assert.Equal("0,0", lines[1]);
             Assert.Equal("99,99", lines[100]);
+
+            // A locale that writes decimals with a comma must not split the fields.
+            string step = (100 / 99.0).ToString(CultureInfo.InvariantCulture);
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            tool.InputParameters[1].Value = MakeFeatureSet(TwoSegments);
+            Assert.True(tool.Execute(null));
+            CultureInfo.CurrentCulture = culture;
+
+            lines = File.ReadAllLines(fileName);
+            File.Delete(fileName);
+            Assert.Equal(step + ",1", lines[2]);
+            Assert.All(lines, line => Assert.Equal(2, line.Split(',').Length));
         }
 
         [Fact]

@@ -58,8 +58,8 @@ namespace SkiingTools
         public static DataTable CalculateElevationProfile(IFeatureSet shpFile, IRaster demGrid)
         {
             DataTable outTable = new DataTable();
-            outTable.Columns.Add(new DataColumn("distance"));
-            outTable.Columns.Add(new DataColumn("elevation"));
+            outTable.Columns.Add(new DataColumn("distance", typeof(double)));
+            outTable.Columns.Add(new DataColumn("elevation", typeof(double)));
             IFeature line = shpFile.Features[0];
             for (int i = 0; i < line.Coordinates.Count; i++)
             {
@@ -228,7 +228,7 @@ namespace SkiingTools
 
                     foreach (System.Data.DataColumn col in table.Columns)
                     {
-                        output.Append(charToUse).Append(dataRow[col.ColumnName]);
+                        output.Append(charToUse).Append(Convert.ToString(dataRow[col.ColumnName], System.Globalization.CultureInfo.InvariantCulture));
                         charToUse = seperateChar;
                     }
 
