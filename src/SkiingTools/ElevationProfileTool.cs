@@ -80,8 +80,8 @@ namespace SkiingTools
             double currentX = startX;
             double distance = 0;
             int sampleCount = 100;
-            double[] X = new double[sampleCount];
-            double[] Y = new double[sampleCount];
+            double[] distances = new double[sampleCount];
+            double[] elevations = new double[sampleCount];
             double dX = (endX - startX) / (double)(sampleCount - 1);
             double dY = (endY - startY) / (double)(sampleCount - 1);
             double dDistance = Math.Sqrt(dX * dX + dY * dY);
@@ -98,16 +98,16 @@ namespace SkiingTools
                     currentY = currentY + dY;
                     distance += dDistance;
                 }
-                X[i] = distance;       
-                Y[i] = RasterEM.GetNearestValue(demGrid, currentX, currentY);
+                distances[i] = distance;       
+                elevations[i] = RasterEM.GetNearestValue(demGrid, currentX, currentY);
             }
             if (table.Rows.Count == 0)
             {
-                for (int i = 0; i < Y.Length; i++)
+                for (int i = 0; i < elevations.Length; i++)
                 {
                     DataRow row = table.NewRow();
-                    row[0] = X[i];
-                    row[1] = Y[i];
+                    row[0] = distances[i];
+                    row[1] = elevations[i];
                     table.Rows.Add(row);
                 }
             }
@@ -115,11 +115,11 @@ namespace SkiingTools
             {
                 int dID = table.Rows.Count-1;
                 double lastDistance = Convert.ToDouble(table.Rows[dID][0]);
-                for (int i = 1; i < Y.Length; i++)
+                for (int i = 1; i < elevations.Length; i++)
                 {
                     DataRow row = table.NewRow();
-                    row[0] = X[i] + lastDistance;
-                    row[1] = Y[i];
+                    row[0] = distances[i] + lastDistance;
+                    row[1] = elevations[i];
                     table.Rows.Add(row);
                 }
             }
