@@ -82,8 +82,8 @@ namespace SkiingTools
             int sampleCount = 100;
             double[] distances = new double[sampleCount];
             double[] elevations = new double[sampleCount];
-            double dX = (endX - startX) / (double)(sampleCount - 1);
-            double dY = (endY - startY) / (double)(sampleCount - 1);
+            double dX = (endX - startX) / (sampleCount - 1);
+            double dY = (endY - startY) / (sampleCount - 1);
             double dDistance = Math.Sqrt(dX * dX + dY * dY);
             for (int i = 0; i < sampleCount; i++)
             {
@@ -113,8 +113,7 @@ namespace SkiingTools
             }
             else
             {
-                int dID = table.Rows.Count-1;
-                double lastDistance = Convert.ToDouble(table.Rows[dID][0]);
+                double lastDistance = Convert.ToDouble(table.Rows[table.Rows.Count - 1][0]);
                 for (int i = 1; i < elevations.Length; i++)
                 {
                     DataRow row = table.NewRow();
